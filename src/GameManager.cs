@@ -330,8 +330,8 @@ public class GameManager : MonoBehaviour
                 for (int i = 0; i < Input.touchCount; ++i)
                 {
                     touches[i] = Input.touches[i];
-                    // A zero-length ray returns the collider under the point. Only the "Buffy" and
-                    // "Boom" tags are acted on.
+                    // A zero-length ray returns the collider under the point. Only the "Buffy",
+                    // "Boom" and "Blue" tags are acted on.
                     var hit = Physics2D.Raycast(Camera.main.ScreenToWorldPoint(touches[i].position), Vector2.zero);
                     if (hit.collider != null && hit.collider.tag == "Buffy")
                         hit.collider.GetComponent<Buffy>().OnClick();
@@ -340,6 +340,8 @@ public class GameManager : MonoBehaviour
                     {
                         hit.collider.GetComponent<Boom>().OnClick();
                     }
+                    else if (hit.collider != null && hit.collider.tag == "Blue")
+                        hit.collider.GetComponent<Blue>().OnClick();
                 }
 
                 // GetMouseButton is true on every frame the button is held, not only on the press.
@@ -351,6 +353,9 @@ public class GameManager : MonoBehaviour
                     
                     else if (hit.collider != null && hit.collider.tag == "Boom")
                         hit.collider.GetComponent<Boom>().OnClick();
+
+                    else if (hit.collider != null && hit.collider.tag == "Blue")
+                        hit.collider.GetComponent<Blue>().OnClick();
                 }   
             }
         }
