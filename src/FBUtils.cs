@@ -2,15 +2,6 @@ using System.Collections.Generic;
 using Facebook.Unity;
 using UnityEngine;
 
-[System.Serializable]
-public class UserScore
-{
-    public int rank;
-    public string fbid;
-    public string username;
-    public int score;
-}
-
 /// <summary>
 /// Facebook login and the friends and global score lists that LeaderBoard shows. Like AudioManager
 /// it survives scene loads, so the login and the lists are still there after a game.
@@ -20,8 +11,8 @@ public class FBUtils : MonoBehaviour
     public static FBUtils instance;
 
     public string fbid;
-    public List<UserScore> friendsScores = new List<UserScore>();
-    public List<UserScore> globalScores = new List<UserScore>();
+    public List<Highscore> friendsScores = new List<Highscore>();
+    public List<Highscore> globalScores = new List<Highscore>();
 
     void Awake()
     {
@@ -65,20 +56,22 @@ public class FBUtils : MonoBehaviour
     /// <summary>
     /// Entries as LeaderBoard.getScoreCallBack reads them, in descending score order, ranked from 1.
     /// </summary>
-    List<UserScore> ReadScores(List<object> scoredatalist)
+    List<Highscore> ReadScores(List<object> scoredatalist)
     {
-        var scores = new List<UserScore>();
+        var scores = new List<Highscore>();
         foreach (object obj in scoredatalist)
         {
             var entry = (Dictionary<string, object>) obj;
             var user = (Dictionary<string, object>) entry["user"];
-            scores.Add(new UserScore { fbid = user["id"].ToString(), username = user["name"].ToString(), score = System.Convert.ToInt32(entry["score"]) });
+            scores.Add(new Highscore(user["name"].ToString(), System.Convert.ToInt32(entry["score"])) { fbid = user["id"].ToString() });
         }
 
         scores.Sort((a, b) => b.score.CompareTo(a.score));
         for (int i = 0; i < scores.Count; i++)
         {
-            scores[i].rank = i + 1;
+            Highscore ranked = scores[i];
+            ranked.rank = i + 1;
+            scores[i] = ranked;
         }
         return scores;
     }

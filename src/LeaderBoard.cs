@@ -15,6 +15,8 @@ public struct Highscore
 {
     public string username;
     public int score;
+    public int rank;
+    public string fbid;
 
     public Highscore(string _username, int _score)
     {

@@ -50,7 +50,7 @@ namespace Facebook.Unity
         {
             var player = (Dictionary<string, object>)Data()["player"];
             AccessToken.CurrentAccessToken = new AccessToken { UserId = player["id"].ToString() };
-            callback(new GraphResult { RawResult = JsonSerializer.Serialize(player), ResultDictionary = player });
+            callback(new GraphResult { ResultDictionary = player });
         }
 
         public static void API(string query, HttpMethod method, FacebookDelegate<IGraphResult> callback)
@@ -64,7 +64,6 @@ namespace Facebook.Unity
             {
                 Dictionary<string, object> data = Data();
                 result.ResultDictionary = new Dictionary<string, object> { { "friends", data["friends"] }, { "global", data["global"] } };
-                result.RawResult = JsonSerializer.Serialize(result.ResultDictionary);
             }
             else
             {

@@ -637,7 +637,6 @@ namespace UnityEngine
 
     public class Texture : Object
     {
-        public int width, height;
     }
 
     public enum TextureFormat { DXT5 }
@@ -646,8 +645,6 @@ namespace UnityEngine
     {
         public Texture2D(int width, int height)
         {
-            this.width = width;
-            this.height = height;
             name = "blank";
         }
 
@@ -675,12 +672,10 @@ namespace UnityEngine
 
     public class WWW
     {
-        public string url;
         public string error;
 
         public WWW(string url)
         {
-            this.url = url;
         }
 
         public void LoadImageIntoTexture(Texture2D texture)
