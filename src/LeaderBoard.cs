@@ -201,6 +201,7 @@ public class LeaderBoard : MonoBehaviour
                 profilePic.texture = textFb2;
                 profilePic.transform.DOScale(1f, 0.2f).SetEase(Ease.OutBack);
             }
+            image.Dispose();
         }
     }
 
@@ -213,8 +214,15 @@ public class LeaderBoard : MonoBehaviour
     public void getScoreCallBack(IResult result)
     {
         // The result must contain "friends" as a list of entries, each holding "score" and a
-        // "user" map with "name" and "id".
+        // "user" map with "name" and "id". Without it (a failed request) the rows are kept and only
+        // the loading screen is hidden.
         var dict = result.ResultDictionary;
+        if (dict == null || !dict.ContainsKey("friends"))
+        {
+            Debug.Log(result.RawResult);
+            MainMenu.instance.HideLoadingScreen();
+            return;
+        }
         List<object> scoredatalist = (List<object>) dict["friends"];
         for (int i = 0; i < scoredatalist.Count; i++)
         {

@@ -682,6 +682,10 @@ namespace UnityEngine
         {
             // No network here: the texture stays blank.
         }
+
+        public void Dispose()
+        {
+        }
     }
 
     public static class Debug

@@ -246,5 +246,9 @@ public class GameTests
         var rows = LeaderBoard.instance.grid.Cast<Transform>().ToList();
         Assert.Equal(new[] { "Ana 420", "Ben 1250", "You 800" }, rows.Select(r => r.Find("NameText").GetComponent<Text>().text + " " + r.Find("ScoreText").GetComponent<Text>().text));
         Assert.All(rows, r => Assert.NotNull(r.Find("ProfilePic").GetComponent<Image>().sprite.texture));
+
+        MainMenu.instance.ShowLoadingScreen();
+        FB.API("app/failed", HttpMethod.GET, LeaderBoard.instance.getScoreCallBack);
+        Assert.False(MainMenu.instance.loadingScreen.activeInHierarchy);
     }
 }
