@@ -870,7 +870,3 @@ namespace UnityEngine.SceneManagement
         }
     }
 }
-
-namespace UnityEngine.SocialPlatforms
-{
-}
