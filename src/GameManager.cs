@@ -104,9 +104,9 @@ public class GameManager : MonoBehaviour
     {
         // The integer Range excludes its maximum, so this picks prefabs 0 to 3. Index 4 is used
         // for blues and 5 for booms, so popPrefabs needs at least six entries.
-        var randomNumb = Random.Range(0, 4);
+        var prefabIndex = Random.Range(0, 4);
         
-        var theBuffy = Instantiate(popPrefabs[randomNumb], Vector3.zero, Quaternion.identity, popHolder);
+        var theBuffy = Instantiate(popPrefabs[prefabIndex], Vector3.zero, Quaternion.identity, popHolder);
         
         FindEmptyPlaceToPut(theBuffy.transform);
         
@@ -124,13 +124,13 @@ public class GameManager : MonoBehaviour
     
     private void SpawnBoom()
     {
-        var theBuffy = Instantiate(popPrefabs[5], Vector3.zero, Quaternion.identity, popHolder);
+        var theBoom = Instantiate(popPrefabs[5], Vector3.zero, Quaternion.identity, popHolder);
 
-        FindEmptyPlaceToPut(theBuffy.transform);
+        FindEmptyPlaceToPut(theBoom.transform);
         
-        theBuffy.transform.DOScale(Vector3.one, 0.1f).SetEase(Ease.OutBack);
+        theBoom.transform.DOScale(Vector3.one, 0.1f).SetEase(Ease.OutBack);
 
-        theBuffy.GetComponent<Boom>().Points = globalPoints;
+        theBoom.GetComponent<Boom>().Points = globalPoints;
 
         if (AudioManager.instance != null)
         {
@@ -140,29 +140,29 @@ public class GameManager : MonoBehaviour
     
     private void SpawnBlues()
     {
-        var theBuffy = Instantiate(popPrefabs[4], Vector3.zero, Quaternion.identity, popHolder);
+        var theBlue = Instantiate(popPrefabs[4], Vector3.zero, Quaternion.identity, popHolder);
         
-        FindEmptyPlaceToPut(theBuffy.transform);
+        FindEmptyPlaceToPut(theBlue.transform);
         
-        theBuffy.transform.DOScale(Vector3.one, 0.1f).SetEase(Ease.OutBack);
+        theBlue.transform.DOScale(Vector3.one, 0.1f).SetEase(Ease.OutBack);
 
-        theBuffy.GetComponent<Blue>().Points = globalPoints;
+        theBlue.GetComponent<Blue>().Points = globalPoints;
         
-        var theBuffy2 = Instantiate(popPrefabs[4], Vector3.zero, Quaternion.identity, popHolder);
+        var theBlue2 = Instantiate(popPrefabs[4], Vector3.zero, Quaternion.identity, popHolder);
         
-        FindEmptyPlaceToPut(theBuffy2.transform);
+        FindEmptyPlaceToPut(theBlue2.transform);
         
-        theBuffy2.transform.DOScale(Vector3.one, 0.1f).SetEase(Ease.OutBack);
+        theBlue2.transform.DOScale(Vector3.one, 0.1f).SetEase(Ease.OutBack);
         
-        theBuffy2.GetComponent<Blue>().Points = globalPoints;
+        theBlue2.GetComponent<Blue>().Points = globalPoints;
         
-        var theBuffy3 = Instantiate(popPrefabs[4], Vector3.zero, Quaternion.identity, popHolder);
+        var theBlue3 = Instantiate(popPrefabs[4], Vector3.zero, Quaternion.identity, popHolder);
         
-        FindEmptyPlaceToPut(theBuffy3.transform);
+        FindEmptyPlaceToPut(theBlue3.transform);
         
-        theBuffy3.transform.DOScale(Vector3.one, 0.1f).SetEase(Ease.OutBack);
+        theBlue3.transform.DOScale(Vector3.one, 0.1f).SetEase(Ease.OutBack);
         
-        theBuffy3.GetComponent<Blue>().Points = globalPoints;
+        theBlue3.GetComponent<Blue>().Points = globalPoints;
 
         if (AudioManager.instance != null)
         {
@@ -178,26 +178,26 @@ public class GameManager : MonoBehaviour
     /// another bubble is closer than 0.8 world units. A distance of exactly 0 is accepted, and the
     /// retries have no cap.
     /// </summary>
-    void FindEmptyPlaceToPut(Transform trnsfrm)
+    void FindEmptyPlaceToPut(Transform bubble)
     {
-        trnsfrm.localPosition = new Vector3(Random.Range(-600, 600), Random.Range(-1100, 900),0);
+        bubble.localPosition = new Vector3(Random.Range(-600, 600), Random.Range(-1100, 900),0);
         
-        var distance = FindClosestDistance(trnsfrm);
+        var distance = FindClosestDistance(bubble);
 
         if(distance < 0.8f && distance > 0)
-            FindEmptyPlaceToPut(trnsfrm);
+            FindEmptyPlaceToPut(bubble);
     }
     
-    float FindClosestDistance(Transform trnsfrm)
+    float FindClosestDistance(Transform bubble)
     {
         // Returned unchanged when this is the only child, which lets placement succeed at once.
         var closestDistance = 100f;
         
         for(int i = 0; i < popHolder.childCount; i++)
         {
-            if (trnsfrm != popHolder.GetChild(i))
+            if (bubble != popHolder.GetChild(i))
             {
-                closestDistance = Mathf.Min(closestDistance, Vector3.Distance(trnsfrm.position, popHolder.GetChild(i).position));
+                closestDistance = Mathf.Min(closestDistance, Vector3.Distance(bubble.position, popHolder.GetChild(i).position));
             }
         }
         return closestDistance;
@@ -223,15 +223,15 @@ public class GameManager : MonoBehaviour
         CalculateProgressBarPosition();
     }
     
-    public void CreatePopEffects(Transform targetTansform)
+    public void CreatePopEffects(Transform targetTransform)
     {
         // Uses one random effect from indices 1 to 3 plus effect 0. Both are placed at z - 1 so
         // they draw in front of the bubble.
         var effect = Instantiate(effectArr[Random.Range(1, 4)], effectHolder);
         var effect2 = Instantiate(effectArr[0], effectHolder);
 
-        effect.transform.position = targetTansform.position + new Vector3(0,0,-1);
-        effect2.transform.position = targetTansform.position + new Vector3(0,0,-1);
+        effect.transform.position = targetTransform.position + new Vector3(0,0,-1);
+        effect2.transform.position = targetTransform.position + new Vector3(0,0,-1);
             
         Destroy(effect, 0.5f);
         Destroy(effect2, 0.3f);
@@ -445,10 +445,10 @@ public class GameManager : MonoBehaviour
         
         gameIsOver = true;
         
-        foreach(Transform trnsfrm in popHolder)
+        foreach(Transform child in popHolder)
         {
             // Destroy is deferred to the end of the frame, so the loop still sees every child.
-            Destroy(trnsfrm.gameObject);
+            Destroy(child.gameObject);
         }
         
         StartCoroutine("ShowGameOverScreen");

@@ -93,9 +93,9 @@ public class LeaderBoard : MonoBehaviour
         
             bg.sprite = bgSprites[0];
             
-            foreach(Transform trnsfrm in grid)
+            foreach(Transform child in grid)
             {
-                Destroy(trnsfrm.gameObject);
+                Destroy(child.gameObject);
             }
 
             // The player's own row is searched for again. If it is missing, the stored local high
@@ -141,9 +141,9 @@ public class LeaderBoard : MonoBehaviour
             grid.localPosition = new Vector3(0,-5000,0);
             bg.sprite = bgSprites[1];
             
-            foreach(Transform trnsfrm in grid)
+            foreach(Transform child in grid)
             {
-                Destroy(trnsfrm.gameObject);
+                Destroy(child.gameObject);
             }
             
             // Same reset as the friends tab: with no own entry, the local high score is shown.
@@ -188,15 +188,15 @@ public class LeaderBoard : MonoBehaviour
             string url = "https://graph.facebook.com/" + _fbid + "/picture?type=square&height=128&width=128";
             WWW image = new WWW(url);
             
-            Texture2D textFb2 = new Texture2D(128, 128, TextureFormat.DXT5, false);
+            Texture2D picTexture = new Texture2D(128, 128, TextureFormat.DXT5, false);
             yield return image;
             
             if (image.error == null)
             {
                 // LoadImageIntoTexture replaces the texture's size and format with those of the
                 // downloaded image.
-                image.LoadImageIntoTexture(textFb2);
-                profilePic.texture = textFb2;
+                image.LoadImageIntoTexture(picTexture);
+                profilePic.texture = picTexture;
                 profilePic.transform.DOScale(1f, 0.2f).SetEase(Ease.OutBack);
             }
             image.Dispose();
@@ -227,9 +227,9 @@ public class LeaderBoard : MonoBehaviour
             Debug.Log(i + " " + scoredatalist[i]);
         }
 
-        foreach(Transform trnsfrm in grid)
+        foreach(Transform child in grid)
         {
-            Destroy(trnsfrm.gameObject);
+            Destroy(child.gameObject);
         }
         
         foreach (object obj in scoredatalist)
