@@ -459,8 +459,7 @@ public class GameManager : MonoBehaviour
     IEnumerator ShowHighScorePanel()
     {
         yield return new WaitForSeconds(0.5f);
-        // Appending string.Empty turns the int into text.
-        newHighScoreText.text = BuffyBoomPlayer.high_score + string.Empty;
+        newHighScoreText.text = BuffyBoomPlayer.high_score.ToString();
         highScorePanel.SetActive(true);
     }
 

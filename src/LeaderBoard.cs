@@ -258,9 +258,8 @@ public class LeaderBoard : MonoBehaviour
                 }
                 else
                 {
-                    uAvatar.sprite = Sprite.Create(picResult.Texture,new Rect(0,0,100,100), new Vector2(0,0));
+                    uAvatar.sprite = Sprite.Create(picResult.Texture,new Rect(0,0,100,100), Vector2.zero);
                 }
-                return;
             });
         }
 

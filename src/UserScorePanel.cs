@@ -22,7 +22,7 @@ public class UserScorePanel : MonoBehaviour
             }
             else
             {
-                avatar.sprite = Sprite.Create(picResult.Texture, new Rect(0, 0, 100, 100), new Vector2(0, 0));
+                avatar.sprite = Sprite.Create(picResult.Texture, new Rect(0, 0, 100, 100), Vector2.zero);
             }
         });
     }
